@@ -426,18 +426,17 @@ namespace OCConnector
         {
             lock (this)
             {
-                // The stored lookup gets the URI exactly as passed, including case and any "sip:"
-                // prefix; only the fallback below normalizes it.
-                var res = GetContact(contactUri);
+                // Lowercases first, so "SIP:" is removed too, and Replace removes every "sip:"
+                // in the string, not only a leading one. Example: "SIP:User@Host" becomes
+                // "user@host", which the stored lookup matches against the contacts' emails.
+                var id = contactUri.ToLower().Replace("sip:", string.Empty);
+                var res = GetContact(id);
 
                 //try to return not null!
                 if (res == null)
                 {
                     var cntEntry = new ContactEntry();
-                    // Lowercases first, so "SIP:" is removed too, and Replace removes every "sip:"
-                    // in the string, not only a leading one. Example: "SIP:User@Host" becomes
-                    // "user@host", which is then used as the id, email and display name.
-                    var id = contactUri.ToLower().Replace("sip:", string.Empty);
+                    // The normalized URI is used as the id, email and display name.
                     cntEntry.id = id;
                     cntEntry.email = id;
                     cntEntry.displayName = id;
