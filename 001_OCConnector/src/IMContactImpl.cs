@@ -269,7 +269,7 @@ namespace OCConnector
                         // in this class creates the list.
                         return _endpoints.ToArray();
                     case ContactInformationType.ucLyncAccountSipUri:
-                        return resolveCurrentPresence().Description;
+                        return Uri;
                     case ContactInformationType.ucVersion:
                         return DisplayName;
                     case ContactInformationType.ucVersionReadable:

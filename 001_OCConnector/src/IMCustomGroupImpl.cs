@@ -15,7 +15,7 @@ namespace OCConnector
     [Guid("3E912085-494A-4d1d-900D-56AA6665ED82")]
     [ClassInterface(ClassInterfaceType.None)]
     [ComVisible(true)]
-    public class IMCustomGroupImpl : CustomGroup, ICustomGroup
+    public class IMCustomGroupImpl : CustomGroup, ICustomGroup, IGroup, IContactCollection, IEnumerable, _ICustomGroupEvents_Event, Group
     {
         /// <summary>
         /// Contacts in insertion order; duplicates are not checked, so adding the same contact

@@ -53,7 +53,7 @@ namespace OCConnector
 
         /// <summary>
         /// ImOnShuttingDown is static, so calling ShutDown on any handler instance notifies every
-        /// subscriber.
+        /// subscriber; the handler's own COM registration is then revoked.
         /// </summary>
         public void ShutDown()
         {
@@ -61,6 +61,7 @@ namespace OCConnector
             {
                 ImOnShuttingDown();
             }
+            _regServices.UnregisterTypeForComClients(_dwCookieType);
         }
 
         #region function callbacks

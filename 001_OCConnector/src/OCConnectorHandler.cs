@@ -68,13 +68,14 @@ namespace OCConnector
         public static event ImShuttingDownDel ImOnShuttingDown;
 
         /// <summary>
-        /// Raises ImOnShuttingDown to the host. It does not revoke the COM registration made in the
+        /// Raises ImOnShuttingDown to the host, then revokes the COM registration made in the
         /// constructor.
         /// </summary>
         public void ShutDown()
         {
             if (ImOnShuttingDown != null)
                 ImOnShuttingDown();
+            _regServices.UnregisterTypeForComClients(_dwCookieType);
         }
 
         public static void RequestOfficeReadyCall()

@@ -428,7 +428,7 @@ namespace OCConnector
                     case ContactInformationType.ucPresenceNoteType:
                         return DefaultNoteType.ucUserNote;
                     case ContactInformationType.ucPresenceIrmComplianceRequired:
-                        return OCConnectorHandler.RequestGetStatusNoteCall(this.Id);
+                        return false;
                     // Returns the contact's status-note text from the messaging client, fetched on
                     // each call.
                     case ContactInformationType.ucPresenceValue:

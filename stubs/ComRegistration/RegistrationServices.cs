@@ -1,8 +1,9 @@
 // Stand-in for Windows COM class registration (the framework's RegistrationServices), which Mono
 // does not implement. Compiled into OCConnector only where the OS is not Windows, so that
-// OCConnectorHandler's constructor runs unchanged: it records the registered type with its context
-// and connection flags and hands back a cookie distinct for each registration. There is no COM
-// class-factory table here; whoever plays Office creates the registered class itself.
+// OCConnectorHandler's constructor and ShutDown run unchanged: it records the registered type with
+// its context and connection flags, hands back a cookie distinct for each registration and drops
+// the record again when that cookie is unregistered. There is no COM class-factory table here;
+// whoever plays Office creates the registered class itself.
 using System.Collections.Generic;
 
 namespace System.Runtime.InteropServices
@@ -26,6 +27,14 @@ namespace System.Runtime.InteropServices
                 int cookie = ++_lastCookie;
                 Registrations.Add(cookie, new Registration { Type = type, ClassContext = classContext, Flags = flags });
                 return cookie;
+            }
+        }
+
+        public void UnregisterTypeForComClients(int cookie)
+        {
+            lock (Registrations)
+            {
+                Registrations.Remove(cookie);
             }
         }
     }

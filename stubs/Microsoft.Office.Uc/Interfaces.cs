@@ -113,6 +113,7 @@ namespace Microsoft.Office.Uc
         string Name { get; }
     }
     public interface Group : IGroup { }
+    public interface IContactCollection : IEnumerable { }
     public interface ICustomGroup : IGroup { }
     public interface _ICustomGroupEvents { }
     public interface _ICustomGroupEvents_Event { }

@@ -11,19 +11,18 @@ namespace OCConnector.Tests
     public class RuleTests : HostsFixture
     {
         [Theory]
-        [InlineData(Client_Presence.Client_Avaliable, ContactAvailability.ucAvailabilityFree, "Free", "")]
-        [InlineData(Client_Presence.Client_OnThePhone, ContactAvailability.ucAvailabilityBusy, "Busy", "On the Phone")]
-        [InlineData(Client_Presence.Client_NotAvaliable, ContactAvailability.ucAvailabilityDoNotDisturb, "DoNotDisturb", "Not Available")]
-        [InlineData(Client_Presence.Client_AtLunch, ContactAvailability.ucAvailabilityTemporarilyAway, "Away", "At Lunch")]
-        [InlineData(Client_Presence.Client_NotAllowed, ContactAvailability.ucAvailabilityOffline, "Offline", "Not Allowed")]
-        public void PresenceMapsToOfficeAvailability(Client_Presence presence, ContactAvailability availability, string status, string description)
+        [InlineData(Client_Presence.Client_Avaliable, ContactAvailability.ucAvailabilityFree, "Free")]
+        [InlineData(Client_Presence.Client_OnThePhone, ContactAvailability.ucAvailabilityBusy, "Busy")]
+        [InlineData(Client_Presence.Client_NotAvaliable, ContactAvailability.ucAvailabilityDoNotDisturb, "DoNotDisturb")]
+        [InlineData(Client_Presence.Client_AtLunch, ContactAvailability.ucAvailabilityTemporarilyAway, "Away")]
+        [InlineData(Client_Presence.Client_NotAllowed, ContactAvailability.ucAvailabilityOffline, "Offline")]
+        public void PresenceMapsToOfficeAvailability(Client_Presence presence, ContactAvailability availability, string status)
         {
             Status["1"] = presence;
             Contact alice = Connect().ContactManager.GetContactByUri("alice@example.com");
 
             Assert.Equal(availability, alice.GetContactInformation(ContactInformationType.ucPresenceAvailability));
             Assert.Equal(status, alice.GetContactInformation(ContactInformationType.ucPresenceStatus));
-            Assert.Equal(description, alice.GetContactInformation(ContactInformationType.ucLyncAccountSipUri));
         }
 
         [Fact]
