@@ -56,27 +56,27 @@ namespace OCConnector
         {
             add
             {
-                IMContactManager.OnGroupAddedDel onGroupAddedDel = this.OnGroupAddedDelegate;
-                OnGroupAddedDel onGroupAddedDel2;
+                IMContactManager.OnGroupAddedDel current = this.OnGroupAddedDelegate;
+                OnGroupAddedDel original;
                 do
                 {
-                    onGroupAddedDel2 = onGroupAddedDel;
-                    OnGroupAddedDel value2 = (OnGroupAddedDel)Delegate.Combine(onGroupAddedDel2, value);
-                    onGroupAddedDel = Interlocked.CompareExchange<IMContactManager.OnGroupAddedDel>(ref this.OnGroupAddedDelegate, value2, onGroupAddedDel2);
+                    original = current;
+                    OnGroupAddedDel combined = (OnGroupAddedDel)Delegate.Combine(original, value);
+                    current = Interlocked.CompareExchange<IMContactManager.OnGroupAddedDel>(ref this.OnGroupAddedDelegate, combined, original);
                 }
-                while (onGroupAddedDel != onGroupAddedDel2);
+                while (current != original);
             }
             remove
             {
-                IMContactManager.OnGroupAddedDel onGroupAddedDel = this.OnGroupAddedDelegate;
-                OnGroupAddedDel onGroupAddedDel2;
+                IMContactManager.OnGroupAddedDel current = this.OnGroupAddedDelegate;
+                OnGroupAddedDel original;
                 do
                 {
-                    onGroupAddedDel2 = onGroupAddedDel;
-                    OnGroupAddedDel value2 = (OnGroupAddedDel)Delegate.Remove(onGroupAddedDel2, value);
-                    onGroupAddedDel = Interlocked.CompareExchange<IMContactManager.OnGroupAddedDel>(ref this.OnGroupAddedDelegate, value2, onGroupAddedDel2);
+                    original = current;
+                    OnGroupAddedDel removed = (OnGroupAddedDel)Delegate.Remove(original, value);
+                    current = Interlocked.CompareExchange<IMContactManager.OnGroupAddedDel>(ref this.OnGroupAddedDelegate, removed, original);
                 }
-                while (onGroupAddedDel != onGroupAddedDel2);
+                while (current != original);
             }
         }
 
@@ -88,27 +88,27 @@ namespace OCConnector
         {
             add
             {
-                IMContactManager.OnGroupRemovedDel onGroupRemovedDel = this.OnGroupRemovedDelegate;
-                IMContactManager.OnGroupRemovedDel onGroupRemovedDel2;
+                IMContactManager.OnGroupRemovedDel current = this.OnGroupRemovedDelegate;
+                IMContactManager.OnGroupRemovedDel original;
                 do
                 {
-                    onGroupRemovedDel2 = onGroupRemovedDel;
-                    IMContactManager.OnGroupRemovedDel value2 = (IMContactManager.OnGroupRemovedDel)Delegate.Combine(onGroupRemovedDel2, value);
-                    onGroupRemovedDel = Interlocked.CompareExchange<IMContactManager.OnGroupRemovedDel>(ref this.OnGroupRemovedDelegate, value2, onGroupRemovedDel2);
+                    original = current;
+                    IMContactManager.OnGroupRemovedDel combined = (IMContactManager.OnGroupRemovedDel)Delegate.Combine(original, value);
+                    current = Interlocked.CompareExchange<IMContactManager.OnGroupRemovedDel>(ref this.OnGroupRemovedDelegate, combined, original);
                 }
-                while (onGroupRemovedDel != onGroupRemovedDel2);
+                while (current != original);
             }
             remove
             {
-                IMContactManager.OnGroupRemovedDel onGroupRemovedDel = this.OnGroupRemovedDelegate;
-                IMContactManager.OnGroupRemovedDel onGroupRemovedDel2;
+                IMContactManager.OnGroupRemovedDel current = this.OnGroupRemovedDelegate;
+                IMContactManager.OnGroupRemovedDel original;
                 do
                 {
-                    onGroupRemovedDel2 = onGroupRemovedDel;
-                    OnGroupRemovedDel value2 = (OnGroupRemovedDel)Delegate.Remove(onGroupRemovedDel2, value);
-                    onGroupRemovedDel = Interlocked.CompareExchange<IMContactManager.OnGroupRemovedDel>(ref this.OnGroupRemovedDelegate, value2, onGroupRemovedDel2);
+                    original = current;
+                    OnGroupRemovedDel removed = (OnGroupRemovedDel)Delegate.Remove(original, value);
+                    current = Interlocked.CompareExchange<IMContactManager.OnGroupRemovedDel>(ref this.OnGroupRemovedDelegate, removed, original);
                 }
-                while (onGroupRemovedDel != onGroupRemovedDel2);
+                while (current != original);
             }
         }
 
@@ -120,27 +120,27 @@ namespace OCConnector
         {
             add
             {
-                IMContactManager.OnSearchProviderStateChangedDel onSearchProviderStateChangedDel = this.OnSearchProviderStateChangedDelegate;
-                IMContactManager.OnSearchProviderStateChangedDel onSearchProviderStateChangedDel2;
+                IMContactManager.OnSearchProviderStateChangedDel current = this.OnSearchProviderStateChangedDelegate;
+                IMContactManager.OnSearchProviderStateChangedDel original;
                 do
                 {
-                    onSearchProviderStateChangedDel2 = onSearchProviderStateChangedDel;
-                    IMContactManager.OnSearchProviderStateChangedDel value2 = (IMContactManager.OnSearchProviderStateChangedDel)Delegate.Combine(onSearchProviderStateChangedDel2, value);
-                    onSearchProviderStateChangedDel = Interlocked.CompareExchange<IMContactManager.OnSearchProviderStateChangedDel>(ref this.OnSearchProviderStateChangedDelegate, value2, onSearchProviderStateChangedDel2);
+                    original = current;
+                    IMContactManager.OnSearchProviderStateChangedDel combined = (IMContactManager.OnSearchProviderStateChangedDel)Delegate.Combine(original, value);
+                    current = Interlocked.CompareExchange<IMContactManager.OnSearchProviderStateChangedDel>(ref this.OnSearchProviderStateChangedDelegate, combined, original);
                 }
-                while (onSearchProviderStateChangedDel != onSearchProviderStateChangedDel2);
+                while (current != original);
             }
             remove
             {
-                IMContactManager.OnSearchProviderStateChangedDel onSearchProviderStateChangedDel = this.OnSearchProviderStateChangedDelegate;
-                IMContactManager.OnSearchProviderStateChangedDel onSearchProviderStateChangedDel2;
+                IMContactManager.OnSearchProviderStateChangedDel current = this.OnSearchProviderStateChangedDelegate;
+                IMContactManager.OnSearchProviderStateChangedDel original;
                 do
                 {
-                    onSearchProviderStateChangedDel2 = onSearchProviderStateChangedDel;
-                    IMContactManager.OnSearchProviderStateChangedDel value2 = (IMContactManager.OnSearchProviderStateChangedDel)Delegate.Remove(onSearchProviderStateChangedDel2, value);
-                    onSearchProviderStateChangedDel = Interlocked.CompareExchange<IMContactManager.OnSearchProviderStateChangedDel>(ref this.OnSearchProviderStateChangedDelegate, value2, onSearchProviderStateChangedDel2);
+                    original = current;
+                    IMContactManager.OnSearchProviderStateChangedDel removed = (IMContactManager.OnSearchProviderStateChangedDel)Delegate.Remove(original, value);
+                    current = Interlocked.CompareExchange<IMContactManager.OnSearchProviderStateChangedDel>(ref this.OnSearchProviderStateChangedDelegate, removed, original);
                 }
-                while (onSearchProviderStateChangedDel != onSearchProviderStateChangedDel2);
+                while (current != original);
             }
         }
 
@@ -153,13 +153,13 @@ namespace OCConnector
         {
             lock (this)
             {
-                var groArgument = new GroupCollectionChangedEventDataImpl();
-                groArgument.Group = group;
+                var eventData = new GroupCollectionChangedEventDataImpl();
+                eventData.Group = group;
                 // Skips the call when nobody has subscribed, because invoking a null delegate
                 // throws NullReferenceException.
                 if (this.OnGroupAddedDelegate != null)
                 {
-                    this.OnGroupAddedDelegate(this, groArgument);
+                    this.OnGroupAddedDelegate(this, eventData);
                 }
             }
         }
@@ -172,11 +172,11 @@ namespace OCConnector
         {
             lock (this)
             {
-                var groArgument = new GroupCollectionChangedEventDataImpl();
-                groArgument.Group = group;
+                var eventData = new GroupCollectionChangedEventDataImpl();
+                eventData.Group = group;
                 if (this.OnGroupRemovedDelegate != null)
                 {
-                    this.OnGroupRemovedDelegate(this, groArgument);
+                    this.OnGroupRemovedDelegate(this, eventData);
                 }
             }
         }

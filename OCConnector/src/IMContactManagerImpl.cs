@@ -36,9 +36,9 @@ namespace OCConnector
         /// Backing delegates for the three COM-facing events below, each changed only through a
         /// compare-exchange loop in its accessors.
         /// </summary>
-        private _IContactManagerEvents_OnGroupAddedEventHandler _eventHandler;
-        private _IContactManagerEvents_OnGroupRemovedEventHandler _eventHandler2;
-        private _IContactManagerEvents_OnSearchProviderStateChangedEventHandler _eventHandler3;
+        private _IContactManagerEvents_OnGroupAddedEventHandler _onGroupAddedHandler;
+        private _IContactManagerEvents_OnGroupRemovedEventHandler _onGroupRemovedHandler;
+        private _IContactManagerEvents_OnSearchProviderStateChangedEventHandler _onSearchProviderStateChangedHandler;
         
         public virtual GroupCollection Groups
         {
@@ -550,101 +550,102 @@ namespace OCConnector
         {
             add
             {
-                _IContactManagerEvents_OnGroupAddedEventHandler handler = this._eventHandler;
-                _IContactManagerEvents_OnGroupAddedEventHandler handler2;
+                _IContactManagerEvents_OnGroupAddedEventHandler current = this._onGroupAddedHandler;
+                _IContactManagerEvents_OnGroupAddedEventHandler original;
                 do
                 {
-                    handler2 = handler;
-                    _IContactManagerEvents_OnGroupAddedEventHandler value2 = (_IContactManagerEvents_OnGroupAddedEventHandler)Delegate.Combine(handler2, value);
-                    handler = Interlocked.CompareExchange<_IContactManagerEvents_OnGroupAddedEventHandler>(ref this._eventHandler, value2, handler2);
+                    original = current;
+                    _IContactManagerEvents_OnGroupAddedEventHandler combined = (_IContactManagerEvents_OnGroupAddedEventHandler)Delegate.Combine(original, value);
+                    current = Interlocked.CompareExchange<_IContactManagerEvents_OnGroupAddedEventHandler>(ref this._onGroupAddedHandler, combined, original);
                 }
-                while (handler != handler2);
+                while (current != original);
             }
             
             // Same compare-exchange retry loop, using Delegate.Remove instead of Combine.
             remove
             {
-                _IContactManagerEvents_OnGroupAddedEventHandler handler = this._eventHandler;
-                _IContactManagerEvents_OnGroupAddedEventHandler handler2;
+                _IContactManagerEvents_OnGroupAddedEventHandler current = this._onGroupAddedHandler;
+                _IContactManagerEvents_OnGroupAddedEventHandler original;
                 do
                 {
-                    handler2 = handler;
-                    _IContactManagerEvents_OnGroupAddedEventHandler value2 = (_IContactManagerEvents_OnGroupAddedEventHandler)Delegate.Remove(handler2, value);
-                    handler = Interlocked.CompareExchange<_IContactManagerEvents_OnGroupAddedEventHandler>(ref this._eventHandler, value2, handler2);
+                    original = current;
+                    _IContactManagerEvents_OnGroupAddedEventHandler removed = (_IContactManagerEvents_OnGroupAddedEventHandler)Delegate.Remove(original, value);
+                    current = Interlocked.CompareExchange<_IContactManagerEvents_OnGroupAddedEventHandler>(ref this._onGroupAddedHandler, removed, original);
                 }
-                while (handler != handler2);
+                while (current != original);
 
             }
         }
 
         /// <summary>
-        /// Same compare-exchange pattern as OnGroupAdded, applied to _eventHandler2.
+        /// Same compare-exchange pattern as OnGroupAdded, applied to _onGroupRemovedHandler.
         /// </summary>
         public virtual event _IContactManagerEvents_OnGroupRemovedEventHandler OnGroupRemoved
         {
             add
             {
-                _IContactManagerEvents_OnGroupRemovedEventHandler handler = this._eventHandler2;
-                _IContactManagerEvents_OnGroupRemovedEventHandler handler2;
+                _IContactManagerEvents_OnGroupRemovedEventHandler current = this._onGroupRemovedHandler;
+                _IContactManagerEvents_OnGroupRemovedEventHandler original;
                 do
                 {
-                    handler2 = handler;
-                    _IContactManagerEvents_OnGroupRemovedEventHandler value2 = (_IContactManagerEvents_OnGroupRemovedEventHandler)Delegate.Combine(handler2, value);
-                    handler = Interlocked.CompareExchange<_IContactManagerEvents_OnGroupRemovedEventHandler>(ref this._eventHandler2, value2, handler2);
+                    original = current;
+                    _IContactManagerEvents_OnGroupRemovedEventHandler combined = (_IContactManagerEvents_OnGroupRemovedEventHandler)Delegate.Combine(original, value);
+                    current = Interlocked.CompareExchange<_IContactManagerEvents_OnGroupRemovedEventHandler>(ref this._onGroupRemovedHandler, combined, original);
                 }
-                while (handler != handler2);
+                while (current != original);
             }
             remove
             {
-                _IContactManagerEvents_OnGroupRemovedEventHandler handler = this._eventHandler2;
-                _IContactManagerEvents_OnGroupRemovedEventHandler handler2;
+                _IContactManagerEvents_OnGroupRemovedEventHandler current = this._onGroupRemovedHandler;
+                _IContactManagerEvents_OnGroupRemovedEventHandler original;
                 do
                 {
-                    handler2 = handler;
-                    _IContactManagerEvents_OnGroupRemovedEventHandler value2 = (_IContactManagerEvents_OnGroupRemovedEventHandler)Delegate.Remove(handler2, value);
-                    handler = Interlocked.CompareExchange<_IContactManagerEvents_OnGroupRemovedEventHandler>(ref this._eventHandler2, value2, handler2);
+                    original = current;
+                    _IContactManagerEvents_OnGroupRemovedEventHandler removed = (_IContactManagerEvents_OnGroupRemovedEventHandler)Delegate.Remove(original, value);
+                    current = Interlocked.CompareExchange<_IContactManagerEvents_OnGroupRemovedEventHandler>(ref this._onGroupRemovedHandler, removed, original);
                 }
-                while (handler != handler2);
+                while (current != original);
             }
         }
 
 
         /// <summary>
-        /// Same compare-exchange pattern as OnGroupAdded, applied to _eventHandler3.
+        /// Same compare-exchange pattern as OnGroupAdded, applied to
+        /// _onSearchProviderStateChangedHandler.
         /// </summary>
         public virtual event _IContactManagerEvents_OnSearchProviderStateChangedEventHandler OnSearchProviderStateChanged
         {
             add
             {
-                _IContactManagerEvents_OnSearchProviderStateChangedEventHandler handler = this._eventHandler3;
-                _IContactManagerEvents_OnSearchProviderStateChangedEventHandler handler2;
+                _IContactManagerEvents_OnSearchProviderStateChangedEventHandler current = this._onSearchProviderStateChangedHandler;
+                _IContactManagerEvents_OnSearchProviderStateChangedEventHandler original;
                 do
                 {
-                    handler2 = handler;
-                    var value2 = (_IContactManagerEvents_OnSearchProviderStateChangedEventHandler)Delegate.Combine(handler2, value);
-                    handler = Interlocked.CompareExchange(ref this._eventHandler3, value2, handler2);
+                    original = current;
+                    var combined = (_IContactManagerEvents_OnSearchProviderStateChangedEventHandler)Delegate.Combine(original, value);
+                    current = Interlocked.CompareExchange(ref this._onSearchProviderStateChangedHandler, combined, original);
                 }
-                while (handler != handler2);
+                while (current != original);
             }
             remove
             {
-                _IContactManagerEvents_OnSearchProviderStateChangedEventHandler handler = this._eventHandler3;
-                _IContactManagerEvents_OnSearchProviderStateChangedEventHandler handler2;
+                _IContactManagerEvents_OnSearchProviderStateChangedEventHandler current = this._onSearchProviderStateChangedHandler;
+                _IContactManagerEvents_OnSearchProviderStateChangedEventHandler original;
                 do
                 {
-                    handler2 = handler;
-                    var value2 = (_IContactManagerEvents_OnSearchProviderStateChangedEventHandler)Delegate.Remove(handler2, value);
-                    handler = Interlocked.CompareExchange(ref this._eventHandler3, value2, handler2);
+                    original = current;
+                    var removed = (_IContactManagerEvents_OnSearchProviderStateChangedEventHandler)Delegate.Remove(original, value);
+                    current = Interlocked.CompareExchange(ref this._onSearchProviderStateChangedHandler, removed, original);
                 }
-                while (handler != handler2);
+                while (current != original);
             }
         }
 
         private void dummyStubNeverCall()
         {
-            this._eventHandler(null, null);
-            this._eventHandler2(null, null);
-            this._eventHandler3(null, null);
+            this._onGroupAddedHandler(null, null);
+            this._onGroupRemovedHandler(null, null);
+            this._onSearchProviderStateChangedHandler(null, null);
         }
     }
 }

@@ -46,11 +46,11 @@ namespace OCConnector
         {
             var entry = new ContactEntry();
 
-            var tmpCnt = contactUri.ToLower().Replace("sip:", string.Empty);
+            var id = contactUri.ToLower().Replace("sip:", string.Empty);
 
-            entry.id = tmpCnt;
-            entry.email = tmpCnt;
-            entry.displayName = tmpCnt;
+            entry.id = id;
+            entry.email = id;
+            entry.displayName = id;
 
             var imCnt = new IMContact(entry, null, null, null, global::Microsoft.Office.Uc.UnifiedCommunicationType.UnifiedCommunicationType_OCS);
             AddContact(imCnt);

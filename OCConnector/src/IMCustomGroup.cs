@@ -54,25 +54,25 @@ namespace OCConnector
         {
             add
             {
-                OnContactAddedDel _eventSourceDummy = OnContactAddedHandler;
+                OnContactAddedDel current = OnContactAddedHandler;
                 OnContactAddedDel original;
                 do
                 {
-                    original = _eventSourceDummy;
+                    original = current;
                     OnContactAddedDel combined = (OnContactAddedDel)System.Delegate.Combine(original, value);
-                    _eventSourceDummy = System.Threading.Interlocked.CompareExchange(ref OnContactAddedHandler, combined, original);
-                } while (_eventSourceDummy != original);
+                    current = System.Threading.Interlocked.CompareExchange(ref OnContactAddedHandler, combined, original);
+                } while (current != original);
             }
             remove
             {
-                OnContactAddedDel _eventSourceDummy = OnContactAddedHandler;
+                OnContactAddedDel current = OnContactAddedHandler;
                 OnContactAddedDel original;
                 do
                 {
-                    original = _eventSourceDummy;
+                    original = current;
                     OnContactAddedDel removed = (OnContactAddedDel)System.Delegate.Remove(original, value);
-                    _eventSourceDummy = System.Threading.Interlocked.CompareExchange(ref OnContactAddedHandler, removed, original);
-                } while (_eventSourceDummy != original);
+                    current = System.Threading.Interlocked.CompareExchange(ref OnContactAddedHandler, removed, original);
+                } while (current != original);
             }
         }
 
@@ -81,25 +81,25 @@ namespace OCConnector
         {
             add
             {
-                OnContactRemovedDel _eventSourceDummy = OnContactRemovedHandler;
+                OnContactRemovedDel current = OnContactRemovedHandler;
                 OnContactRemovedDel original;
                 do
                 {
-                    original = _eventSourceDummy;
+                    original = current;
                     OnContactRemovedDel combined = (OnContactRemovedDel)System.Delegate.Combine(original, value);
-                    _eventSourceDummy = System.Threading.Interlocked.CompareExchange(ref OnContactRemovedHandler, combined, original);
-                } while (_eventSourceDummy != original);
+                    current = System.Threading.Interlocked.CompareExchange(ref OnContactRemovedHandler, combined, original);
+                } while (current != original);
             }
             remove
             {
-                OnContactRemovedDel _eventSourceDummy = OnContactRemovedHandler;
+                OnContactRemovedDel current = OnContactRemovedHandler;
                 OnContactRemovedDel original;
                 do
                 {
-                    original = _eventSourceDummy;
+                    original = current;
                     OnContactRemovedDel removed = (OnContactRemovedDel)System.Delegate.Remove(original, value);
-                    _eventSourceDummy = System.Threading.Interlocked.CompareExchange(ref OnContactRemovedHandler, removed, original);
-                } while (_eventSourceDummy != original);
+                    current = System.Threading.Interlocked.CompareExchange(ref OnContactRemovedHandler, removed, original);
+                } while (current != original);
             }
         }
 
@@ -108,25 +108,25 @@ namespace OCConnector
         {
             add
             {
-                OnNameChangedDel _eventSourceDummy = OnNameChangedHandler;
+                OnNameChangedDel current = OnNameChangedHandler;
                 OnNameChangedDel original;
                 do
                 {
-                    original = _eventSourceDummy;
+                    original = current;
                     OnNameChangedDel combined = (OnNameChangedDel)System.Delegate.Combine(original, value);
-                    _eventSourceDummy = System.Threading.Interlocked.CompareExchange(ref OnNameChangedHandler, combined, original);
-                } while (_eventSourceDummy != original);
+                    current = System.Threading.Interlocked.CompareExchange(ref OnNameChangedHandler, combined, original);
+                } while (current != original);
             }
             remove
             {
-                OnNameChangedDel _eventSourceDummy = OnNameChangedHandler;
+                OnNameChangedDel current = OnNameChangedHandler;
                 OnNameChangedDel original;
                 do
                 {
-                    original = _eventSourceDummy;
+                    original = current;
                     OnNameChangedDel removed = (OnNameChangedDel)System.Delegate.Remove(original, value);
-                    _eventSourceDummy = System.Threading.Interlocked.CompareExchange(ref OnNameChangedHandler, removed, original);
-                } while (_eventSourceDummy != original);
+                    current = System.Threading.Interlocked.CompareExchange(ref OnNameChangedHandler, removed, original);
+                } while (current != original);
             }
         }
 

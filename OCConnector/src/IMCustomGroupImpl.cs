@@ -53,25 +53,25 @@ namespace OCConnector
         {
             add
             {
-                _ICustomGroupEvents_OnContactAddedEventHandler _eventSourceDummy = OnContactAddedHandler;
+                _ICustomGroupEvents_OnContactAddedEventHandler current = OnContactAddedHandler;
                 _ICustomGroupEvents_OnContactAddedEventHandler original;
                 do
                 {
-                    original = _eventSourceDummy;
+                    original = current;
                     _ICustomGroupEvents_OnContactAddedEventHandler combined = (_ICustomGroupEvents_OnContactAddedEventHandler)System.Delegate.Combine(original, value);
-                    _eventSourceDummy = System.Threading.Interlocked.CompareExchange(ref OnContactAddedHandler, combined, original);
-                } while (_eventSourceDummy != original);
+                    current = System.Threading.Interlocked.CompareExchange(ref OnContactAddedHandler, combined, original);
+                } while (current != original);
             }
             remove
             {
-                _ICustomGroupEvents_OnContactAddedEventHandler _eventSourceDummy = OnContactAddedHandler;
+                _ICustomGroupEvents_OnContactAddedEventHandler current = OnContactAddedHandler;
                 _ICustomGroupEvents_OnContactAddedEventHandler original;
                 do
                 {
-                    original = _eventSourceDummy;
+                    original = current;
                     _ICustomGroupEvents_OnContactAddedEventHandler removed = (_ICustomGroupEvents_OnContactAddedEventHandler)System.Delegate.Remove(original, value);
-                    _eventSourceDummy = System.Threading.Interlocked.CompareExchange(ref OnContactAddedHandler, removed, original);
-                } while (_eventSourceDummy != original);
+                    current = System.Threading.Interlocked.CompareExchange(ref OnContactAddedHandler, removed, original);
+                } while (current != original);
             }
         }
 
@@ -83,25 +83,25 @@ namespace OCConnector
         {
             add
             {
-                _ICustomGroupEvents_OnContactRemovedEventHandler _eventSourceDummy = OnContactRemovedHandler;
+                _ICustomGroupEvents_OnContactRemovedEventHandler current = OnContactRemovedHandler;
                 _ICustomGroupEvents_OnContactRemovedEventHandler original;
                 do
                 {
-                    original = _eventSourceDummy;
+                    original = current;
                     _ICustomGroupEvents_OnContactRemovedEventHandler combined = (_ICustomGroupEvents_OnContactRemovedEventHandler)System.Delegate.Combine(original, value);
-                    _eventSourceDummy = System.Threading.Interlocked.CompareExchange(ref OnContactRemovedHandler, combined, original);
-                } while (_eventSourceDummy != original);
+                    current = System.Threading.Interlocked.CompareExchange(ref OnContactRemovedHandler, combined, original);
+                } while (current != original);
             }
             remove
             {
-                _ICustomGroupEvents_OnContactRemovedEventHandler _eventSourceDummy = OnContactRemovedHandler;
+                _ICustomGroupEvents_OnContactRemovedEventHandler current = OnContactRemovedHandler;
                 _ICustomGroupEvents_OnContactRemovedEventHandler original;
                 do
                 {
-                    original = _eventSourceDummy;
+                    original = current;
                     _ICustomGroupEvents_OnContactRemovedEventHandler removed = (_ICustomGroupEvents_OnContactRemovedEventHandler)System.Delegate.Remove(original, value);
-                    _eventSourceDummy = System.Threading.Interlocked.CompareExchange(ref OnContactRemovedHandler, removed, original);
-                } while (_eventSourceDummy != original);
+                    current = System.Threading.Interlocked.CompareExchange(ref OnContactRemovedHandler, removed, original);
+                } while (current != original);
             }
         }
 
@@ -113,25 +113,25 @@ namespace OCConnector
         {
             add
             {
-                _ICustomGroupEvents_OnNameChangedEventHandler _eventSourceDummy = OnNameChangedHandler;
+                _ICustomGroupEvents_OnNameChangedEventHandler current = OnNameChangedHandler;
                 _ICustomGroupEvents_OnNameChangedEventHandler original;
                 do
                 {
-                    original = _eventSourceDummy;
+                    original = current;
                     _ICustomGroupEvents_OnNameChangedEventHandler combined = (_ICustomGroupEvents_OnNameChangedEventHandler)System.Delegate.Combine(original, value);
-                    _eventSourceDummy = System.Threading.Interlocked.CompareExchange(ref OnNameChangedHandler, combined, original);
-                } while (_eventSourceDummy != original);
+                    current = System.Threading.Interlocked.CompareExchange(ref OnNameChangedHandler, combined, original);
+                } while (current != original);
             }
             remove
             {
-                _ICustomGroupEvents_OnNameChangedEventHandler _eventSourceDummy = OnNameChangedHandler;
+                _ICustomGroupEvents_OnNameChangedEventHandler current = OnNameChangedHandler;
                 _ICustomGroupEvents_OnNameChangedEventHandler original;
                 do
                 {
-                    original = _eventSourceDummy;
+                    original = current;
                     _ICustomGroupEvents_OnNameChangedEventHandler removed = (_ICustomGroupEvents_OnNameChangedEventHandler)System.Delegate.Remove(original, value);
-                    _eventSourceDummy = System.Threading.Interlocked.CompareExchange(ref OnNameChangedHandler, removed, original);
-                } while (_eventSourceDummy != original);
+                    current = System.Threading.Interlocked.CompareExchange(ref OnNameChangedHandler, removed, original);
+                } while (current != original);
             }
         }
 
