@@ -240,18 +240,15 @@ namespace OCConnector
                     // Reports a state change 16 minutes from the time of the query, so the value
                     // moves forward with every call.
                     case ContactInformationType.ucNextCalendarStateChangeTime:
-                        DateTime tmp = DateTime.Now;
-                        tmp = tmp.AddMinutes(16);
-                        return tmp;
+                        return DateTime.Now.AddMinutes(16);
                     case ContactInformationType.ucDisplayName:
                         return DisplayName;
                     case ContactInformationType.ucInstantMessageAddresses:
-                        return (new List<string>() { Email }).ToArray();
+                        return new string[] { Email };
                     case ContactInformationType.ucEmailAddress:
                         return Email;
                     case ContactInformationType.ucOCSProfilePhoto:
-                        var photoData = new List<IMLocaleString>();
-                        return photoData.ToArray();
+                        return new IMLocaleString[0];
                     case ContactInformationType.ucDefaultNoteSourceID:
                         return "";
                     case ContactInformationType.ucDefaultNoteType:
@@ -285,11 +282,9 @@ namespace OCConnector
                         return ContactCalendarState.ucContactCalendarStateFree;
                     // Next calendar state start is 7 minutes from the time of the query.
                     case ContactInformationType.ucNextCalendarStateStartTime:
-                        DateTime nextStart = DateTime.Now;
-                        nextStart = nextStart.AddMinutes(7);
-                        return nextStart;
+                        return DateTime.Now.AddMinutes(7);
                     case ContactInformationType.ucURI:
-                        return (new List<string>() { Email }).ToArray();
+                        return new string[] { Email };
                     default:
                         OCConnectorHandler.RequestTraceCall(eLogLevel.Info, "GetContactInformation END");
                         OCConnectorHandler.RequestTraceCall(eLogLevel.Error, string.Format("IMContactImpl::GetContactInformation _contactInformationType={0}", _contactInformationType));

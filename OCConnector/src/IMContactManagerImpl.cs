@@ -44,7 +44,7 @@ namespace OCConnector
         {
             get
             {
-                return (GroupCollection)this._groups;
+                return this._groups;
             }
             // Because of the "as" cast, assigning a GroupCollection that is not an
             // IMGroupCollection stores null.
@@ -76,7 +76,7 @@ namespace OCConnector
         /// </summary>
         public virtual ContactSubscription CreateSubscription()
         {
-            return (ContactSubscription)this._subscription;
+            return this._subscription;
         }
 
         public virtual Contact GetContactByTel(string _telUri)

@@ -172,8 +172,7 @@ namespace OCConnector
             // see it counted.
             IMCustomGroup gr = this as IMCustomGroup;
             gr.AddContactNtf(cnt);
-            IMAsynchronousOp op = new IMAsynchronousOp();
-            return op;
+            return new IMAsynchronousOp();
         }
 
         public virtual AsynchronousOperation RemoveContact(Contact _contact, object _groupCallback, object _state)
@@ -186,8 +185,7 @@ namespace OCConnector
             _contacts.Remove(_contact);
             IMCustomGroup gr = this as IMCustomGroup;
             gr.RemoveContactNtf(_contact);
-            AsynchronousOperation op = new IMAsynchronousOp();
-            return op;
+            return new IMAsynchronousOp();
         }
 
         /// <summary>
@@ -235,8 +233,7 @@ namespace OCConnector
             _name = _newName;
             IMCustomGroup gr = this as IMCustomGroup;
             gr.RenameGroupNtf(_newName);
-            AsynchronousOperation op = new IMAsynchronousOp();
-            return op;
+            return new IMAsynchronousOp();
         }
 
         /// <summary>
