@@ -7,7 +7,7 @@ using Xunit;
 
 namespace OCConnector.Tests
 {
-    /// <summary>The rules and error paths that the jobs rest on.</summary>
+    /// <summary>The rules and error paths that those scenarios rest on.</summary>
     public class RuleTests : HostsFixture
     {
         [Theory]

@@ -7,8 +7,8 @@ using Xunit;
 
 namespace OCConnector.Tests
 {
-    /// <summary>One test a job, as the IM client and Office join the library.</summary>
-    public class JobTests : HostsFixture
+    /// <summary>One test for each thing the IM client and Office do through the library.</summary>
+    public class ScenarioTests : HostsFixture
     {
         [Fact]
         public void OfficeConnectsAndGetsGroupsContactsAndSelf()
